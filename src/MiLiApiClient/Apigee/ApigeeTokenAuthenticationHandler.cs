@@ -61,7 +61,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.Apigee
                 if (string.Compare(CommerceCloudApiUris.BaseUri.Authority, request.Address.Authority, StringComparison.InvariantCultureIgnoreCase) != 0 ||
                     string.Compare(CommerceCloudApiUris.BaseUri.Scheme, request.Address.Scheme, StringComparison.InvariantCultureIgnoreCase) != 0)
                 {
-                    throw new LiApiException(Properties.Resources.LiApiException_Wrong_Server, null);
+                    throw new LiApiException(Properties.Resources.LiApiException_Wrong_Server);
                 }
 
                 request.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + credentials.AccessToken);

@@ -44,8 +44,8 @@ namespace TeltaTro.MiPro.MiLiApiClient.LiApi
 
                 // Reads the plan again, so the credential comes from the refreshed data. Only
                 // cancellation is caught; any other failure propagates to the caller.
-                credentials = new LiApiNetworkCredential(userName: CommerceCloudUserInfo.Instance.LiApiPlan.Details.Subscriptions[0].DefaultApplication?.Credentials[0].ClientId,
-                                                        password: CommerceCloudUserInfo.Instance.LiApiPlan.Details.Subscriptions[0].DefaultApplication?.Credentials[0].Secret);
+                credentials = new LiApiNetworkCredential(apikey: CommerceCloudUserInfo.Instance.LiApiPlan.Details.Subscriptions[0].DefaultApplication?.Credentials[0].ClientId,
+                                                        secret: CommerceCloudUserInfo.Instance.LiApiPlan.Details.Subscriptions[0].DefaultApplication?.Credentials[0].Secret);
                 ret = AuthenticationReturnCode.Success;
             }
             catch (System.OperationCanceledException)
