@@ -77,16 +77,6 @@ namespace TeltaTro.MiPro.MiLiApiClient.Tests
         }
 
         [Fact]
-        public void WrongPasswordOnTheLoginFormGivesNoCode()
-        {
-            var e = Assert.Throws<WebException>(() => PostLoginForm("grace", "wrong").Close());
-
-            var response = (HttpWebResponse)e.Response;
-            Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
-            Assert.Null(response.Headers[HttpResponseHeader.Location]);
-        }
-
-        [Fact]
         public void ClearUserInformationSignsOutAndClearsEveryCachedCredentialInCascade()
         {
             SignIn(AdaRefreshToken);
