@@ -288,14 +288,14 @@ class Handler(BaseHTTPRequestHandler):
             "nextQuotaPeriodStartDate": int(month_start(now.year, now.month + 1).timestamp() * 1000),
             "subscriptionState": sub["status"], "ratePlanDetail": dict(sub["ratePlan"], quota=sub["quota"]),
             "defaultApplication": {"applicationId": app["applicationId"],
-                                   "credentials": [{"clientId": app["clientId"], "secret": app["secret"]}]},
+                                   "credentials": [{"clientId": app["clientId"], "secret": app["secret"]}] if "clientId" in app else []},
             "attributes": []}]}
 
     def api_token(self):
         key = self.basic()
         fields = self.form()
         sub_id = next((s for s, sub in SUBSCRIPTIONS.items()
-                       if key == (sub["application"]["clientId"], sub["application"]["secret"])), None)
+                       if key == (sub["application"].get("clientId"), sub["application"].get("secret"))), None)
         if sub_id is None or fields.get("grant_type") != "client_credentials":
             return self.errors(401, "APIM-ERR-401", "Invalid API key or secret.")
         token = secrets.token_urlsafe(24)

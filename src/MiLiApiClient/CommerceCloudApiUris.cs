@@ -84,7 +84,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 		public static readonly string ApigeeUrl = $@"{_liApiServerAddress}/tokenServices/oauth2/token";
 
 		public static readonly string UserInfoEndpoint = $@"{_v3ApiUrl}/userServices/users/{{0}}/info";
-		private static readonly string _logoutUrl = $@"{_loginAddress}/services/v1/logout?redirect={_loginUrl}";
+		private static readonly string _logoutUrl = $@"{_loginAddress}/services/v1/logout?redirect={HttpUtility.UrlEncode(_loginUrl)}";
 
 		public static System.Uri LoginUri => new System.Uri(_loginUrl);
 		public static System.Uri NewTokenUri => new System.Uri(string.Format(_tokenUrl, _miProAsId));

@@ -163,7 +163,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			if (subDetails != null)
 			{
 				Instance.LiApiPlan = subDetails;
-				var cred = subDetails.Details?.Subscriptions[0]?.DefaultApplication?.Credentials[0];
+				var cred = subDetails.Details?.Subscriptions?.FirstOrDefault()?.DefaultApplication?.Credentials?.FirstOrDefault();
 				if (cred != null)
 				{
 					Instance.Credential = new LiApiNetworkCredential(cred.ClientId, cred.Secret);

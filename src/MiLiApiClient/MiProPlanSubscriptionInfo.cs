@@ -40,6 +40,10 @@ namespace TeltaTro.MiPro.MiLiApiClient
 							throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
 						}
 					}
+					else
+					{
+						throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
+					}
 				}
 				GenericRequestFactory detailsRequest = new GenericRequestFactory(CommerceCloudApiUris.SubscriptionInfoUri(subscriptionId), new ApigeeTokenAuthenticationHandler());
 				using (var response = CredentialManager.DefaultCredentialManager.MakeRequest(parentWindow, detailsRequest))
@@ -51,6 +55,10 @@ namespace TeltaTro.MiPro.MiLiApiClient
 						{
 							throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
 						}
+					}
+					else
+					{
+						throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
 					}
 				}
 				subscription = new LiApiSubscriptionPlan(subscriptionId, stats, details);
@@ -99,7 +107,10 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			if (CommerceCloudUserInfo.Instance.IsLoggedIn)
 			{
 				var planInfo = GetProductPlanInfo(featurePlanId, parentWindowHandle);
-				approvedFeatures.AddRange(planInfo.IncludedFeatures.Select(feat => feat?.FeatureId).ToList());
+				if (planInfo != null)
+				{
+					approvedFeatures.AddRange(planInfo.IncludedFeatures.Select(feat => feat?.FeatureId).ToList());
+				}
 			}
 			return approvedFeatures;
 		}
@@ -114,7 +125,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 					foreach (Plan plan in sub.Subscription.Plans)
 					{
 						var planInfo = GetProductPlanInfo(plan.PbPlanId, parentWindowHandle);
-						if (planInfo.IncludedFeatures != null && planInfo.IncludedFeatures.Length > 0)
+						if (planInfo?.IncludedFeatures != null && planInfo.IncludedFeatures.Length > 0)
 						{
 							return plan.PbPlanId;
 						}

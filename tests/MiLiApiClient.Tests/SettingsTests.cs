@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Web;
 using Xunit;
 
 namespace TeltaTro.MiPro.MiLiApiClient.Tests
@@ -20,6 +21,14 @@ namespace TeltaTro.MiPro.MiLiApiClient.Tests
             Assert.Equal("https://signup.vendor.example/signup/product", CommerceCloudApiUris.AccountSignUpUrl);
             Assert.Equal("login.vendor.example", CommerceCloudApiUris.LoginUri.Host);
             Assert.Contains("client_id%3D0oa-stub-desktop-client", CommerceCloudApiUris.LoginUri.OriginalString);
+        }
+
+        [Fact]
+        public void LogoutRedirectCarriesTheWholeLoginUrl()
+        {
+            var redirect = HttpUtility.ParseQueryString(CommerceCloudApiUris.LogoutUri.Query)["redirect"];
+
+            Assert.Equal(CommerceCloudApiUris.LoginUri.AbsoluteUri, new Uri(redirect).AbsoluteUri);
         }
 
         [Fact]

@@ -51,6 +51,16 @@ namespace TeltaTro.MiPro.MiLiApiClient.Tests
         }
 
         [Fact]
+        public void SubscriptionWhoseApplicationHasNoCredentialsStillSignsIn()
+        {
+            SignIn("rt-katherine-stored-sign-in");
+
+            Assert.True(User.IsLoggedIn);
+            Assert.Equal("sub-mipro-1918", User.LiApiPlan.SubscriptionId);
+            Assert.Null(User.Credential);
+        }
+
+        [Fact]
         public void UnknownRefreshTokenFailsLoginAndLeavesTheUserSignedOut()
         {
             var e = Assert.Throws<LiApiException>(() => SignIn("rt-unknown"));

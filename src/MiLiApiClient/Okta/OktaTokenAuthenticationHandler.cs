@@ -37,12 +37,20 @@ namespace TeltaTro.MiPro.MiLiApiClient.Okta
                 Oauth2NetworkCredential cachedCredentials = GetCachedCredentials();
                 if(cachedCredentials?.RefreshToken != null)
                 {
-                    OktaTokenModel oktaToken = OktaRequestFactory.GetOktaAccessToken("nocode", true);
-                    credentials = new Oauth2NetworkCredential(oktaToken?.AccessToken, oktaToken?.RefreshToken);
-                    ret = AuthenticationReturnCode.Success;
+                    try
+                    {
+                        OktaTokenModel oktaToken = OktaRequestFactory.GetOktaAccessToken("nocode", true);
+                        credentials = new Oauth2NetworkCredential(oktaToken?.AccessToken, oktaToken?.RefreshToken);
+                        ret = AuthenticationReturnCode.Success;
+                    }
+                    catch (LiApiException)
+                    {
+                        ret = AuthenticationReturnCode.BadCredential;
+                    }
                 }
 
-                // Falls back to the interactive login when no refresh token is cached.
+                // Falls back to the interactive login when no refresh token is cached, or when
+                // the refresh fails because the token has expired or been revoked.
                 if (cachedCredentials?.RefreshToken == null || ret == AuthenticationReturnCode.BadCredential)
                 {
                     var verifierCodeHandler = new OktaVerifierCodeAuthenticationHandler();
