@@ -35,12 +35,8 @@ namespace TeltaTro.MiPro.MiLiApiClient
 					if (response.StatusCode == HttpStatusCode.OK)
 					{
 						stats = JsonRequestFactory.GetJsonResponse<LiApiSubscriptionStatistics>(response);
-						if (stats == null)
-						{
-							throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
-						}
 					}
-					else
+					if (stats == null)
 					{
 						throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
 					}
@@ -51,12 +47,8 @@ namespace TeltaTro.MiPro.MiLiApiClient
 					if (response.StatusCode == HttpStatusCode.OK)
 					{
 						details = JsonRequestFactory.GetJsonResponse<LiApiSubscriptions>(response);
-						if (details == null)
-						{
-							throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
-						}
 					}
-					else
+					if (details == null)
 					{
 						throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
 					}
