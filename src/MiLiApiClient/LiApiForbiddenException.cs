@@ -39,7 +39,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
         /// Driven by the service error code in the parsed body, so it is false when no body was
         /// read.
         /// </summary>
-        public bool OutOfCredits => ContainsErrorCode("PB-APIM-ERR-0404");
+        public bool OutOfCredits => ContainsErrorCode(LiApiErrorCodes.OutOfCreditsErrorCode);
 
         private static string _forbiddenMessage
         {

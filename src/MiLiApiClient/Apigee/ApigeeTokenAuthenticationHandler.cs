@@ -17,7 +17,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.Apigee
         /// <summary>
         /// Key for every cache read, write and clear of the gateway token.
         /// </summary>
-        private static string _authType = "SaasApiToken";
+        private static string _authType = AuthTypeConstants.SaasApiToken;
 
         /// <summary>
         /// Get the apigee authentication token.

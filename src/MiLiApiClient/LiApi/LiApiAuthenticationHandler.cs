@@ -17,7 +17,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.LiApi
         /// <summary>
         /// Key for every cache read, write and clear of the API key and secret.
         /// </summary>
-        private static string _authType = "LiApiCredentials";
+        private static string _authType = AuthTypeConstants.LiApiCredentials;
 
         /// <summary>
         /// Get the ApiKey and Secret

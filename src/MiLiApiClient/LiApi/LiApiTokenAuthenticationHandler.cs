@@ -15,7 +15,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.LiApi
         /// <summary>
         /// Key for every cache read, write and clear of the LiApi bearer token.
         /// </summary>
-        private static string _authType = "LiApiToken";
+        private static string _authType = AuthTypeConstants.LiApiToken;
 
         /// <summary>
         /// Get the authentication token.

@@ -26,7 +26,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.Okta
             // used when the code was issued, as OAuth2 requires.
             _bodycontent = useRefresh ?
                                 $"grant_type=refresh_token&scope=openid&refresh_token={OktaTokenAuthenticationHandler.GetCachedCredentials().RefreshToken}" :
-                                $"grant_type=authorization_code&scope=offline_access+openid&redirect_uri={HttpUtility.UrlEncode("http://127.0.0.1:34567/")}&code={verifierCode}";
+                                $"grant_type=authorization_code&scope=offline_access+openid&redirect_uri={HttpUtility.UrlEncode(CommerceCloudApiUris.RedirectUrl)}&code={verifierCode}";
         }
 
         public Stream PostStream

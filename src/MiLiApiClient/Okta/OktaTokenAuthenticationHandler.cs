@@ -18,7 +18,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.Okta
         /// </summary>
         public string AuthType => _authType;
 
-        private static string _authType = "OktaToken";
+        private static string _authType = AuthTypeConstants.OktaToken;
 
         /// <summary>
         /// Get the authentication token.

@@ -74,7 +74,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.Okta
                 // text is taken as the code.
                 _returnCode = string.IsNullOrWhiteSpace(verifierCode) ?
                     AuthenticationReturnCode.Cancel :
-                    verifierCode == "ERROR GETTING VERIFIER CODE" ?
+                    verifierCode == CommerceCloudLoginDialog.ErrorCode ?
                         AuthenticationReturnCode.BadCredential :
                         AuthenticationReturnCode.Success;
             }

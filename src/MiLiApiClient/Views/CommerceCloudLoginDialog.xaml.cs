@@ -35,7 +35,7 @@ namespace TeltaTro.MiPro.MiLiApiClient.Views
 
         private void WebBrowser_Navigating(object sender, NavigatingCancelEventArgs e)
         {
-            Uri commerceCloudSchemaFlow = new Uri("http://127.0.0.1:34567/");
+            Uri commerceCloudSchemaFlow = new Uri(CommerceCloudApiUris.RedirectUrl);
 
             // Only host and port are compared, so any path or query on the loopback address ends
             // the dialog. The navigation itself is not cancelled.
