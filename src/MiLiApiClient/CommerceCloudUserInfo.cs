@@ -57,7 +57,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 
 		public bool IsLoggedIn => (!string.IsNullOrEmpty(Instance.UserPreferences?.OktaTokens?.Token) && !string.IsNullOrEmpty(Instance.Email));
 
-		public static void Login(nint parentWindowHandle)
+		public static void Login(System.IntPtr parentWindowHandle)
 		{
 			Oauth2NetworkCredential cachedOauth2NetworkCredential = null;
 			try
@@ -129,7 +129,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			Instance.RaiseLiApiCredentialsChangedEvent(DialogUse.Login);
 		}
 
-		public static void UpdateSubscription(nint windowHandle)
+		public static void UpdateSubscription(System.IntPtr windowHandle)
 		{
 			if (Instance.IsLoggedIn)//a logged in user should have this information
 			{
@@ -157,7 +157,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			}
 		}
 
-		private static void SetLiApiPlan(SubscriptionMembership subMem, nint windowHandle)
+		private static void SetLiApiPlan(SubscriptionMembership subMem, System.IntPtr windowHandle)
 		{
 			LiApiSubscriptionPlan subDetails = MiProPlanSubscriptionInfo.GetLiApiSubscriptionPlan(windowHandle, subMem.Subscription.SubscriptionId);
 			if (subDetails != null)

@@ -18,7 +18,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 		public const string RoleSubscriptionAdmin = "SubscriptionAdmin";
 		public const string ProvisioningTypeOem = "OEM";
 
-		public static LiApiSubscriptionPlan GetLiApiSubscriptionPlan(nint parentWindow, string subscriptionId)
+		public static LiApiSubscriptionPlan GetLiApiSubscriptionPlan(System.IntPtr parentWindow, string subscriptionId)
 		{
 			LiApiSubscriptionPlan subscription;
 			LiApiSubscriptionStatistics stats = default;
@@ -93,7 +93,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			return subscription;
 		}
 
-		public static List<string> GetFeaturesUserCanUse(string featurePlanId, nint parentWindowHandle)
+		public static List<string> GetFeaturesUserCanUse(string featurePlanId, System.IntPtr parentWindowHandle)
 		{
 			var approvedFeatures = new List<string>();
 			if (CommerceCloudUserInfo.Instance.IsLoggedIn)
@@ -107,7 +107,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			return approvedFeatures;
 		}
 
-		public static string GetFeaturePlanType(string subscriptionId, nint parentWindowHandle)
+		public static string GetFeaturePlanType(string subscriptionId, System.IntPtr parentWindowHandle)
 		{
 			if (CommerceCloudUserInfo.Instance.IsLoggedIn)
 			{
@@ -127,7 +127,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			return null;
 		}
 
-		public static CommerceCloudProductPlan GetProductPlanInfo(string planId, nint parentWindowHandle)
+		public static CommerceCloudProductPlan GetProductPlanInfo(string planId, System.IntPtr parentWindowHandle)
 		{
 			if (planId == null)
 				throw new System.ArgumentNullException(nameof(planId));
