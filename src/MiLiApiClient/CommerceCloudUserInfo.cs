@@ -95,8 +95,8 @@ namespace TeltaTro.MiPro.MiLiApiClient
 			try
 			{
 				ClearUserInformation();
-				CommerceCloudLoginDialog commerceCloudAccountInfo = new CommerceCloudLoginDialog(DialogUse.Logout);
-				commerceCloudAccountInfo.ShowDialog();
+				CommerceCloudLoginDialog logoutDialog = new CommerceCloudLoginDialog(DialogUse.Logout);
+				logoutDialog.ShowDialog();
 			}
 			catch (WebException)
 			{
@@ -159,11 +159,11 @@ namespace TeltaTro.MiPro.MiLiApiClient
 
 		private static void SetLiApiPlan(SubscriptionMembership subMem, System.IntPtr windowHandle)
 		{
-			LiApiSubscriptionPlan subDetails = MiProPlanSubscriptionInfo.GetLiApiSubscriptionPlan(windowHandle, subMem.Subscription.SubscriptionId);
-			if (subDetails != null)
+			LiApiSubscriptionPlan liApiPlan = MiProPlanSubscriptionInfo.GetLiApiSubscriptionPlan(windowHandle, subMem.Subscription.SubscriptionId);
+			if (liApiPlan != null)
 			{
-				Instance.LiApiPlan = subDetails;
-				var cred = subDetails.Details?.Subscriptions?.FirstOrDefault()?.DefaultApplication?.Credentials?.FirstOrDefault();
+				Instance.LiApiPlan = liApiPlan;
+				var cred = liApiPlan.Details?.Subscriptions?.FirstOrDefault()?.DefaultApplication?.Credentials?.FirstOrDefault();
 				if (cred != null)
 				{
 					Instance.Credential = new LiApiNetworkCredential(cred.ClientId, cred.Secret);

@@ -54,10 +54,10 @@ namespace TeltaTro.MiPro.MiLiApiClient
 					}
 				}
 				subscription = new LiApiSubscriptionPlan(subscriptionId, stats, details);
-				var planId = CommerceCloudUserInfo.Instance.Details.Entitlements.SubscriptionMemberships.FirstOrDefault(x => x.Subscription.SubscriptionId == subscriptionId);
-				if (planId != null)
+				var subscriptionMembership = CommerceCloudUserInfo.Instance.Details.Entitlements.SubscriptionMemberships.FirstOrDefault(x => x.Subscription.SubscriptionId == subscriptionId);
+				if (subscriptionMembership != null)
 				{
-					foreach (Plan plan in planId.Subscription.Plans)
+					foreach (Plan plan in subscriptionMembership.Subscription.Plans)
 					{
 						var planInfo = GetProductPlanInfo(plan.PbPlanId, parentWindow);
 						if (planInfo != null && planInfo.ApimPlan?.ApimPlanId != null)

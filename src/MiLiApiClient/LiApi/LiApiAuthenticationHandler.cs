@@ -30,12 +30,12 @@ namespace TeltaTro.MiPro.MiLiApiClient.LiApi
             AuthenticationReturnCode ret;
             try
             {
-                var cloudApiUserInfo = CommerceCloudUserInfo.Instance.LiApiPlan;
+                var liApiPlan = CommerceCloudUserInfo.Instance.LiApiPlan;
                 // An empty subscription or credential list, or a blank id or secret, triggers a
                 // refresh. Only the first subscription and the first credential are ever used.
-                if (cloudApiUserInfo is null || cloudApiUserInfo.Details?.Subscriptions?.Length == 0 || cloudApiUserInfo.Details?.Subscriptions?[0].DefaultApplication?.Credentials?.Count == 0 ||
-                            string.IsNullOrWhiteSpace(cloudApiUserInfo.Details?.Subscriptions?[0].DefaultApplication?.Credentials?[0].Secret) ||
-                            string.IsNullOrWhiteSpace(cloudApiUserInfo.Details?.Subscriptions?[0].DefaultApplication?.Credentials?[0].ClientId))
+                if (liApiPlan is null || liApiPlan.Details?.Subscriptions?.Length == 0 || liApiPlan.Details?.Subscriptions?[0].DefaultApplication?.Credentials?.Count == 0 ||
+                            string.IsNullOrWhiteSpace(liApiPlan.Details?.Subscriptions?[0].DefaultApplication?.Credentials?[0].Secret) ||
+                            string.IsNullOrWhiteSpace(liApiPlan.Details?.Subscriptions?[0].DefaultApplication?.Credentials?[0].ClientId))
                 {
                     //update this as it does not look like we have available credentials for use.
                     CommerceCloudUserInfo.UpdateUserInfo();

@@ -35,11 +35,11 @@ namespace TeltaTro.MiPro.MiLiApiClient.Views
 
         private void WebBrowser_Navigating(object sender, NavigatingCancelEventArgs e)
         {
-            Uri commerceCloudSchemaFlow = new Uri(CommerceCloudApiUris.RedirectUrl);
+            Uri redirectUri = new Uri(CommerceCloudApiUris.RedirectUrl);
 
             // Only host and port are compared, so any path or query on the loopback address ends
             // the dialog. The navigation itself is not cancelled.
-            if (e.Uri.Authority.Equals(commerceCloudSchemaFlow.Authority))
+            if (e.Uri.Authority.Equals(redirectUri.Authority))
             {
                 var queryString = HttpUtility.ParseQueryString(e.Uri.Query);
                 // A missing or empty code becomes ErrorCode, so after a redirect ReturnCode never
