@@ -84,8 +84,7 @@ namespace TeltaTro.MiPro.MiLiApiClient
 				throw new LiApiException(Resources.LiApi_Unknown_Subscription_Info_Error);
 			}
 			var epoch = new System.DateTime(1970, 1, 1);
-			long epochTicks = epoch.Ticks;
-			return new System.DateTime(utcDate.Value * TimeSpan.TicksPerMillisecond + epochTicks, DateTimeKind.Utc);
+			return new System.DateTime(utcDate.Value * TimeSpan.TicksPerMillisecond + epoch.Ticks, DateTimeKind.Utc);
 		}
 
 		public LiApiSubscriptionStatistics Stats { private get; set; }
